@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class CameraFollowController : MonoBehaviour
 {
-    [SerializeField]
     // Start is called before the first frame update
     void Start()
     {
