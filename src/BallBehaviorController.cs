@@ -63,8 +63,7 @@ public class BallBehaviorController : MonoBehaviour
                 }
             }
         }
-        // Runs on every frame once isGameOver is set, so the sound, the game-over panel call and
-        // the stop are repeated each frame, not once.
+        // Runs once: disabling the controller stops its Update, while the queued stop still fires.
         if (isGameOver)
         {
             GetComponent<AudioSource>().PlayOneShot(gameOverSound, 0.5f);
@@ -72,16 +71,17 @@ public class BallBehaviorController : MonoBehaviour
             UIManager.instance.OnGameOver();
             plane.GetComponent<Rigidbody>().velocity = new Vector3(0.0f, 0.0f, 0.0f);
             CancelInvoke("increaseBallSpeed");
+            enabled = false;
         }
     }
 
     public void increaseBallSpeed()
     {
-        // The velocity is always ballSpeed + 1, not the current speed plus one, because ballSpeed
-        // is never changed here.
-        plane.GetComponent<Rigidbody>().velocity = new Vector3(- (ballSpeed + 1.0f), 0.0f, 0.0f);
+        // Each call makes the track one unit faster than it is.
+        ballSpeed += 1.0f;
+        plane.GetComponent<Rigidbody>().velocity = new Vector3(-ballSpeed, 0.0f, 0.0f);
         // Velocity x is negative, so the remainder is zero or negative; it is zero only when the
-        // speed is a multiple of 5, e.g. ballSpeed 4 gives -5.
+        // speed is a multiple of 5, e.g. ballSpeed 4 becomes 5 and gives -5.
         if(plane.GetComponent<Rigidbody>().velocity.x%5 == 0)
         {
             increaseBallAnimatorSpeed();
@@ -104,6 +104,7 @@ public class BallBehaviorController : MonoBehaviour
         isGameStarted = true;
         // First speed step after 2 seconds, then one every 10 seconds until game over cancels it.
         InvokeRepeating("increaseBallSpeed", 2.0f, 10.0f);
+        ScoreManager.instance.InvokeRepeating("addTimeScore", 0.0f, 1.0f);
     }
 
     private void stopAudioPlayback()

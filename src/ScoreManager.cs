@@ -14,9 +14,8 @@ public class ScoreManager : MonoBehaviour
 
     private void Awake()
     {
-        // Adds 1 point every second from scene load, even before the game is started.
+        // The time points, 1 every second, start with the game in BallBehaviorController.startGame.
         score = 0;
-        InvokeRepeating("addTimeScore", 0.0f, 1.0f);
         if (instance == null)
         {
             instance = this;

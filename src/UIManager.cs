@@ -88,8 +88,7 @@ public class UIManager : MonoBehaviour
 
     public void OnGameOver()
     {
-        // Called from the ball controller on every frame after game over, so the panel animation
-        // is started again each frame.
+        // Called once from the ball controller at game over.
         gameOverScore.text = "Score: " + ScoreManager.instance.GetScore;
         endPenal.GetComponent<Animator>().Play("GameOverEnter");
     }
