@@ -1,5 +1,6 @@
 // The host's part, in place of the Unity player: builds scene 0 on the stand-in in stubs/, runs ten
 // frames a second and relays the taps, clicks and trigger events typed on standard input.
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,7 +39,7 @@ public static class Example
         int frames = 1;
         switch (words.FirstOrDefault())
         {
-            case "wait" when words.Length == 2 && float.TryParse(words[1], out float seconds):
+            case "wait" when words.Length == 2 && float.TryParse(words[1], CultureInfo.InvariantCulture, out float seconds):
                 frames = (int)Math.Round(seconds * 10.0f);
                 break;
             case "tap":
