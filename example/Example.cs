@@ -88,7 +88,7 @@ public static class Example
         AudioSource.started.Clear();
     }
 
-    static string State(GameObject g) => g.GetComponent<Animator>().state ?? "-";
+    public static string State(GameObject g) => g.GetComponent<Animator>().state ?? "-";
 
     // Scene 0 as the scene and its prefabs hold it, with blank clips and no art.
     public static void BuildScene()

@@ -22,8 +22,6 @@ public class JobTests : IDisposable
     static float Track => Example.plane.GetComponent<Rigidbody>().velocity.x;
     static PlateformTrigger[] Plateforms => Example.plane.GetComponentsInChildren<PlateformTrigger>();
 
-    static string State(GameObject g) => g.GetComponent<Animator>().state;
-
     static string[] Sounds(Component c) => c.GetComponent<AudioSource>().playing.Select(clip => clip.name).ToArray();
 
     // Runs the example's commands and returns what they print.
@@ -54,8 +52,8 @@ public class JobTests : IDisposable
         Run("click OnGameStart");
         Assert.Equal(new[] { "click" }, Sounds(UIManager.instance));
         Assert.Equal(-5.0f, Track);
-        Assert.Equal("StartPenalExit", State(Example.startPenal));
-        Assert.Equal("GamePlayEnter", State(Example.gamePlayPenal));
+        Assert.Equal("StartPenalExit", Example.State(Example.startPenal));
+        Assert.Equal("GamePlayEnter", Example.State(Example.gamePlayPenal));
         Assert.False(Example.hintPenal.activeSelf);
     }
 
@@ -64,12 +62,12 @@ public class JobTests : IDisposable
     {
         Run("tap", "click OnGameStart", "tap");
         Assert.Equal(CameraPosition.DOWN_SIDE, Ball.cameraPos);
-        Assert.Equal("BallBehaviour", State(Example.ball));
-        Assert.Equal("camDown", State(Example.cam));
+        Assert.Equal("BallBehaviour", Example.State(Example.ball));
+        Assert.Equal("camDown", Example.State(Example.cam));
         Assert.Equal(new[] { "ballBehaviour" }, Sounds(Ball));
         Run("tap");
-        Assert.Equal("BallBehaviourReset", State(Example.ball));
-        Assert.Equal("camUp", State(Example.cam));
+        Assert.Equal("BallBehaviourReset", Example.State(Example.ball));
+        Assert.Equal("camUp", Example.State(Example.cam));
         Run("hit", "tap");
         Assert.Equal(CameraPosition.UP_SIDE, Ball.cameraPos);
     }
@@ -116,7 +114,7 @@ public class JobTests : IDisposable
         DiamondTrigger diamond = Example.plane.GetComponentsInChildren<DiamondTrigger>()[0];
         Run("diamond");
         Assert.Equal(20, ScoreManager.instance.GetScore);
-        Assert.Equal("DiamondAnimDestroy", State(diamond.gameObject));
+        Assert.Equal("DiamondAnimDestroy", Example.State(diamond.gameObject));
         Assert.Equal(new[] { "aquired" }, Sounds(diamond));
         Run("wait 2");
         Assert.True(diamond == null);
@@ -152,14 +150,14 @@ public class JobTests : IDisposable
     {
         Run("click OnGameStart", "wait 1", "hit", "wait 1");
         Assert.Equal(new[] { "gameOver" }, Sounds(Ball));
-        Assert.Equal("GameOverEnter", State(Example.endPenal));
+        Assert.Equal("GameOverEnter", Example.State(Example.endPenal));
         Assert.Equal("Score: 2", Example.gameOverScore.text);
         Assert.Equal(0.0f, Track);
         Ball.cameraPos = CameraPosition.DOWN_SIDE;
         Run("wait 1");
         Assert.Empty(Sounds(Ball));
         Assert.Equal("Score 2", Example.curruntScore.text);
-        Assert.Equal("camUp", State(Example.cam));
+        Assert.Equal("camUp", Example.State(Example.cam));
     }
 
     [Fact]
