@@ -5,11 +5,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test launches scene 0 through the example, with a PlayerPrefs file of its own and a fixed seed.
-public class JobTests : IDisposable
+public class GameTests : IDisposable
 {
     readonly string prefs = Path.GetTempFileName();
 
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.path = prefs;
         UnityEngine.Random.InitState(7);
