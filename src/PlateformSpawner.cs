@@ -50,9 +50,7 @@ public class PlateformSpawner : MonoBehaviour
 
     public void generatePlateform()
     {
-        Vector3 spawnPos = lastPos;
-        spawnPos.x += plateformSize;
-        lastPos = spawnPos;
+        lastPos.x += plateformSize;
         // The int overload excludes the upper bound, so prob is 1 to 9 and a diamond platform
         // comes up 5 times in 9.
         int prob = Random.Range(1, 10);
